@@ -8,7 +8,7 @@ public static class Scene
 	public const float Step = 0.02f;
 
 	/// <summary>The boss's component, on an object named after it at (3, 5, 3) for the Cyclops, which
-	/// drops in, or (3, 0, 3) for the Fishman; Player1 stands at (4, 0, 3), Player2 at (-5, 0, 10).</summary>
+	/// drops in, or (3, 0, 3) for the Fishman; Player1 stands at (4, 0, 3), Player2 at (-15, 0, 20).</summary>
 	public static MonoBehaviour Build(string boss, int strike_damage)
 	{
 		Engine.Clear();
@@ -66,7 +66,7 @@ public static class Scene
 		}
 
 		Player("Player1", new Vector3(4, 0, 3), body, strike_damage);
-		Player("Player2", new Vector3(-5, 0, 10), body, strike_damage);
+		Player("Player2", new Vector3(-15, 0, 20), body, strike_damage);
 		return ai;
 	}
 

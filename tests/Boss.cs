@@ -68,6 +68,9 @@ public abstract class Boss
 			{
 				Messages("Player1").Clear();
 				Messages("_CameraShake").Clear();
+				states.Clear();
+				sounds.Clear();
+				clips.Clear();
 				return;
 			}
 		}
