@@ -111,7 +111,7 @@ public class Listener : MonoBehaviour
 	void Record(string message, object value = null)
 	{
 		messages.Add((message, value, Time.time));
-		Debug.Log($"[{Time.time:F2}s] {gameObject.name} got {message} {value}");
+		Debug.Log($"[{Time.time:F2}s] {gameObject.name} got {message} {value}".TrimEnd());
 	}
 
 	void Damage(int damage) => Record("Damage", damage);

@@ -25,6 +25,28 @@ public abstract class Boss
 		clips.Clear();
 	}
 
+	/// <summary>Builds the scene with the players gone, leaving in users_info only entries that the
+	/// boss skips: destroyed players, null and an object named like the boss.</summary>
+	protected void BuildWithSkippedEntries(string boss)
+	{
+		Build(boss);
+		Run(0.1f);
+		UnityEngine.Object.Destroy(GameObject.Find("Player1"));
+		UnityEngine.Object.Destroy(GameObject.Find("Player2"));
+		Player_Info.users_info.Add(null);
+		Player_Info.users_info.Add(new GameObject(boss));
+	}
+
+	/// <summary>What both bosses do at once when they die.</summary>
+	protected void AssertDied(string sound)
+	{
+		Assert.False(GameObject.Find("BGM").GetComponent<AudioSource>().isPlaying);
+		Assert.True(GameObject.Find("BGM_Win").GetComponent<AudioSource>().isPlaying);
+		Assert.False(PhotonNetwork.room.IsVisible || PhotonNetwork.room.IsOpen);
+		Assert.Equal(("Ragdoll", LayerMask.NameToLayer("Ragdoll")), (ai.gameObject.tag, ai.gameObject.layer));
+		Assert.Equal(sound, ai.GetComponent<AudioSource>().clip.name);
+	}
+
 	protected bool RunUntil(Func<bool> done, float seconds)
 	{
 		for (float end = Time.time + seconds; !done() && Time.time < end;)

@@ -25,12 +25,7 @@ public class CyclopsTests : Boss
 	[Fact]
 	public void C3_idles_and_walks_in_turn_past_skipped_entries_then_finds_a_player()
 	{
-		Build("Cyclops");
-		Run(0.1f);
-		Object.Destroy(GameObject.Find("Player1"));
-		Object.Destroy(GameObject.Find("Player2"));
-		Player_Info.users_info.Add(null);
-		Player_Info.users_info.Add(new GameObject("Cyclops"));
+		BuildWithSkippedEntries("Cyclops");
 		Assert.False(RunUntil(() => Cyclops.status == 5, 20));
 		Assert.Equal(new[] { "0", "1", "2", "4", "3", "4", "3" }, states.Take(7));
 		Assert.True(RunUntil(() => Cyclops.status == 3, 8) && ai.GetComponent<Rigidbody>().isKinematic);
@@ -126,11 +121,7 @@ public class CyclopsTests : Boss
 		Cyclops.health = 20;
 		ai.gameObject.SendMessage("Damage", 20);
 		Assert.Equal(-99, Cyclops.status);
-		Assert.False(GameObject.Find("BGM").GetComponent<AudioSource>().isPlaying);
-		Assert.True(GameObject.Find("BGM_Win").GetComponent<AudioSource>().isPlaying);
-		Assert.False(PhotonNetwork.room.IsVisible || PhotonNetwork.room.IsOpen);
-		Assert.Equal(("Ragdoll", LayerMask.NameToLayer("Ragdoll")), (ai.gameObject.tag, ai.gameObject.layer));
-		Assert.Equal("sound 4", ai.GetComponent<AudioSource>().clip.name);
+		AssertDied("sound 4");
 		Assert.Equal(0.5f, ai.GetComponent<Animation>()[Cyclops.deathAnimation.name].speed);
 		Assert.Equal(new[] { "Set_Drop_ALL", "Set_Death_Data_ALL" }, Messages("Cyclops").Select(m => m.message).Where(m => m != "Damage"));
 

@@ -9,12 +9,7 @@ public class FishmanTests : Boss
 	[Fact]
 	public void F2_idles_and_walks_in_turn_past_skipped_entries_with_land_or_swim_clips_then_finds_a_player()
 	{
-		Build("Fishman");
-		Run(0.1f);
-		Object.Destroy(GameObject.Find("Player1"));
-		Object.Destroy(GameObject.Find("Player2"));
-		Player_Info.users_info.Add(null);
-		Player_Info.users_info.Add(new GameObject("Fishman"));
+		BuildWithSkippedEntries("Fishman");
 		Assert.False(RunUntil(() => Fishman.monster_States == Monster_States.Chasing, 12));
 		Assert.Equal(new[] { "Idle", "Walking", "Idle", "Walking" }, states);
 		Assert.Equal(new[] { "idleAnimation", "walkAnimation", "idleAnimation", "walkAnimation" }, clips);
@@ -66,8 +61,9 @@ public class FishmanTests : Boss
 		Assert.InRange(Time.time - jump, 6, 8.1);
 		Assert.Equal(1, Messages("_CameraShake").Single().time - jump, 1);
 		Assert.Contains("sound 0", sounds);
-		Assert.Equal("jump_to_water_Animation", clips[clips.IndexOf("jump_to_water_Animation")]);
-		Assert.All(clips.Skip(clips.IndexOf("jump_to_water_Animation") + 1).SkipLast(1), c => Assert.EndsWith("_swim", c));
+		int jumped = clips.IndexOf("jump_to_water_Animation");
+		Assert.True(jumped >= 0);
+		Assert.All(clips.Skip(jumped + 1), c => Assert.True(c.EndsWith("_swim") || c == "attackAnimation2", c));
 
 		float out_of_water = Time.time;
 		clips.Clear();
@@ -112,11 +108,7 @@ public class FishmanTests : Boss
 		ai.gameObject.SendMessage("Damage", 20);
 		Assert.Equal(Monster_States.Death, Fishman.monster_States);
 		Assert.Equal(new[] { "Damage", "Death_Boss", "Set_Drop_ALL", "Set_Death_Data_ALL" }, Messages("Fishman").Select(m => m.message));
-		Assert.False(GameObject.Find("BGM").GetComponent<AudioSource>().isPlaying);
-		Assert.True(GameObject.Find("BGM_Win").GetComponent<AudioSource>().isPlaying);
-		Assert.False(PhotonNetwork.room.IsVisible || PhotonNetwork.room.IsOpen);
-		Assert.Equal(("Ragdoll", LayerMask.NameToLayer("Ragdoll")), (ai.gameObject.tag, ai.gameObject.layer));
-		Assert.Equal("sound 3", ai.GetComponent<AudioSource>().clip.name);
+		AssertDied("sound 3");
 		AnimationState death = ai.GetComponent<Animation>()[Fishman.deathAnimation.name];
 		Assert.Equal((WrapMode.Once, 1f), (death.wrapMode, death.speed));
 
