@@ -13,6 +13,8 @@ if (boss != "Cyclops" && boss != "Fishman")
 }
 
 MonoBehaviour ai = Scene.Build(boss, damage);
+Cyclops cyclops = ai as Cyclops;
+Fishman fishman = ai as Fishman;
 string last = null;
 while (Time.time < seconds)
 {
@@ -22,10 +24,10 @@ while (Time.time < seconds)
 		Console.WriteLine($"[{Time.time:F2}s] {boss} removed");
 		break;
 	}
-	string state = ai is Cyclops cyclops ? $"status {cyclops.status}" : $"{((Fishman)ai).monster_States} pattern {((Fishman)ai).monster_pattern}";
-	state += $", room visible {PhotonNetwork.room.IsVisible}";
+	string state = (cyclops ? $"status {cyclops.status}" : $"{fishman.monster_States} pattern {fishman.monster_pattern}")
+		+ $", room visible {PhotonNetwork.room.IsVisible}";
 	if (state != last)
-		Console.WriteLine($"[{Time.time:F2}s] {boss} {state}, health {(ai is Cyclops c ? c.health : ((Fishman)ai).health)}");
+		Console.WriteLine($"[{Time.time:F2}s] {boss} {state}, health {(cyclops ? cyclops.health : fishman.health)}");
 	last = state;
 }
 return 0;
