@@ -228,17 +228,13 @@ namespace UnityEngine
 
 		public void Rotate(float xAngle, float yAngle, float zAngle) => rotation.yaw += yAngle;
 
-		public Vector3 TransformDirection(Vector3 direction)
-		{
-			float sin = (float)Math.Sin(rotation.yaw * Mathf.Deg2Rad), cos = (float)Math.Cos(rotation.yaw * Mathf.Deg2Rad);
-			return new Vector3(direction.x * cos + direction.z * sin, direction.y, direction.z * cos - direction.x * sin);
-		}
+		public Vector3 TransformDirection(Vector3 direction) => Turn(direction, rotation.yaw);
+		public Vector3 InverseTransformPoint(Vector3 point) => Turn(point - position, -rotation.yaw);
 
-		public Vector3 InverseTransformPoint(Vector3 point)
+		static Vector3 Turn(Vector3 v, float yaw)
 		{
-			Vector3 offset = point - position;
-			float sin = (float)Math.Sin(rotation.yaw * Mathf.Deg2Rad), cos = (float)Math.Cos(rotation.yaw * Mathf.Deg2Rad);
-			return new Vector3(offset.x * cos - offset.z * sin, offset.y, offset.x * sin + offset.z * cos);
+			float sin = (float)Math.Sin(yaw * Mathf.Deg2Rad), cos = (float)Math.Cos(yaw * Mathf.Deg2Rad);
+			return new Vector3(v.x * cos + v.z * sin, v.y, v.z * cos - v.x * sin);
 		}
 	}
 
