@@ -278,7 +278,7 @@ public class Cyclops : MonoBehaviour
 				check_time = 0;
 				// Snaps the rest of the turn at once, so the attack faces the target whatever
 				// rotation limit applied this frame.
-				_transform.Rotate(0, num, 0);
+				_transform.Rotate(0, Angle(), 0);
 				// Chooses from 0 to 3, since the maximum is excluded. Type 4, the jump, is only
 				// reached through the chase timeout, and type 5 only after the last hack.
 				attack_type = Random.Range(0, 4);
@@ -442,8 +442,8 @@ public class Cyclops : MonoBehaviour
 			{
 				if (target != null)
 				{
-					float num = Mathf.Abs(RotateTowardsPosition(target.position, 360));
-					_transform.Rotate(0, num, 0);
+					RotateTowardsPosition(target.position, 360);
+					_transform.Rotate(0, Angle(), 0);
 				}
 				attack_flag = false;
 				attack_Check_flag = false;

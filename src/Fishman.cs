@@ -485,7 +485,7 @@ public class Fishman : MonoBehaviour
 			check_time = 0;
 			
 			// Snaps the rest of the way to face the target before the attack begins.
-			_transform.Rotate(0, h, 0);
+			_transform.Rotate(0, Angle(), 0);
 			
 			if(monster_pattern == 0)
 				attack_type = Random.Range(0, attackAnimation.Length-1);

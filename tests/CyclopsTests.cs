@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -93,6 +94,18 @@ public class CyclopsTests : Boss
 		Assert.Equal(swings + 1, Messages("_CameraShake").Count);
 		Assert.NotNull(GameObject.Find("ImpactWave(Clone)"));
 		Assert.Empty(Messages("Player2"));
+	}
+
+	[Fact]
+	public void C5_faces_a_target_on_its_left_when_it_attacks_and_between_hack_swings()
+	{
+		Attacking("Cyclops", 1, () => GameObject.Find("Player1").transform.position = new Vector3(2, 0, 3));
+		Assert.Equal(0, Cyclops.Angle(), 1);
+		typeof(Cyclops).GetField("attack_hack_count", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Cyclops, 2);
+		Assert.True(RunUntil(() => Values("Player1", "Damage").Length == 1, 5));
+		GameObject.Find("Player1").transform.position = Body.position - Body.right;
+		Assert.True(RunUntil(() => Cyclops.status == 3, 10));
+		Assert.Equal(new object[] { 100, 100, 500 }, Values("Player1", "Damage"));
 	}
 
 	[Fact]
