@@ -97,7 +97,7 @@ public class Cyclops : MonoBehaviour
 		if (_transform.position.y < -100 || _transform.position.y > 100 || _transform.position == Vector3.zero)
 		{
 			GameObject respawn_Guardian = GameObject.FindWithTag("Respawn_Guardian");
-			if ((bool)respawn_Guardian)
+			if (respawn_Guardian)
 			{
 				_transform.position = respawn_Guardian.transform.position;
 			}
@@ -141,7 +141,7 @@ public class Cyclops : MonoBehaviour
 				// The IsPlaying guard stops the shockwave, sound, shake and 360 degree hit from
 				// firing every frame while the jump clip plays.
 				Set_Animation(jumpAnimation, 1f);
-				if ((bool)tornadoEffect)
+				if (tornadoEffect)
 				{
 					Instantiate(tornadoEffect, transform.position, transform.rotation);
 				}
@@ -207,7 +207,7 @@ public class Cyclops : MonoBehaviour
 		else if (status == -99 && check_time >= 8)
 		{
 			GameObject respawn_Animals = GameObject.Find("Respawn_Animals");
-			if ((bool)respawn_Animals)
+			if (respawn_Animals)
 			{
 				respawn_Animals.SendMessage("Set_Respawn_Animals", true, SendMessageOptions.DontRequireReceiver);
 			}
@@ -248,7 +248,7 @@ public class Cyclops : MonoBehaviour
 	public virtual bool Check_Ground(float distance)
 	{
 		Vector3 direction = _transform.TransformDirection(Vector3.down);
-		return (Physics.Raycast(_transform.position + Vector3.up * 0.1f, direction, distance, raycastMask) ? true : false);
+		return Physics.Raycast(_transform.position + Vector3.up * 0.1f, direction, distance, raycastMask);
 	}
 
 	public virtual void Chase_Target()
@@ -261,17 +261,15 @@ public class Cyclops : MonoBehaviour
 		else
 		{
 			Set_Animation(runAnimation, runAnimationSpeed);
-			float num = default(float);
-			num = Mathf.Abs(RotateTowardsPosition(target.position, 360));
+			float h = Mathf.Abs(RotateTowardsPosition(target.position, 360));
 			// Forward speed falls off with the angle to the target. For example, 0 degrees gives
 			// full speed, 45 gives half, and 90 or more gives none, so the monster turns in place
 			// before it runs.
-			float num2 = Mathf.Clamp01((90 - num) / 90);
-			Vector3 vector = default(Vector3);
-			vector = _transform.TransformDirection(Vector3.forward * num2);
-			GetComponent<Rigidbody>().MovePosition(_transform.position + vector * run_speed * Time.deltaTime);
-			Vector3 vector3 = _transform.position - target.position;
-			if (attack_Distance >= vector3.magnitude)
+			float move_speed = Mathf.Clamp01((90 - h) / 90);
+			Vector3 moveDirection = _transform.TransformDirection(Vector3.forward * move_speed);
+			GetComponent<Rigidbody>().MovePosition(_transform.position + moveDirection * run_speed * Time.deltaTime);
+			Vector3 dif = _transform.position - target.position;
+			if (attack_Distance >= dif.magnitude)
 			{
 				effect_Sound.Effect_Sound_Stop();
 				status = 6;
@@ -372,7 +370,7 @@ public class Cyclops : MonoBehaviour
 		{
 			Attack_End(4);
 		}
-		else if (!attack_Check_flag && !(GetComponent<Animation>()[attackAnimation[4].name].time < (GetComponent<Animation>()[attackAnimation[4].name].length / 5)))
+		else if (!attack_Check_flag && GetComponent<Animation>()[attackAnimation[4].name].time >= GetComponent<Animation>()[attackAnimation[4].name].length / 5)
 		{
 			Debug.Log("Attack_Recover==============================");
 			attack_Check_flag = true;
@@ -398,7 +396,7 @@ public class Cyclops : MonoBehaviour
 		{
 			Attack_End(4);
 		}
-		else if (!attack_Check_flag && !(GetComponent<Animation>()[attackAnimation[3].name].time < (GetComponent<Animation>()[attackAnimation[3].name].length / 2)))
+		else if (!attack_Check_flag && GetComponent<Animation>()[attackAnimation[3].name].time >= GetComponent<Animation>()[attackAnimation[3].name].length / 2)
 		{
 			Debug.Log("Attack_Spin==============================");
 			attack_Check_flag = true;
@@ -423,7 +421,7 @@ public class Cyclops : MonoBehaviour
 		{
 			Attack_End(4);
 		}
-		else if (!attack_Check_flag && !(GetComponent<Animation>()[attackAnimation[2].name].time < (GetComponent<Animation>()[attackAnimation[2].name].length / 2)))
+		else if (!attack_Check_flag && GetComponent<Animation>()[attackAnimation[2].name].time >= GetComponent<Animation>()[attackAnimation[2].name].length / 2)
 		{
 			Debug.Log("Attack_Spin==============================");
 			attack_Check_flag = true;
@@ -469,7 +467,7 @@ public class Cyclops : MonoBehaviour
 		{
 			Attack_End(4);
 		}
-		else if (!attack_Check_flag && !(GetComponent<Animation>()[attackAnimation[1].name].time < (GetComponent<Animation>()[attackAnimation[1].name].length / 2)))
+		else if (!attack_Check_flag && GetComponent<Animation>()[attackAnimation[1].name].time >= GetComponent<Animation>()[attackAnimation[1].name].length / 2)
 		{
 			attack_Check_flag = true;
 			effect_Sound.Effect_Sound_Play(0, false);
@@ -481,7 +479,7 @@ public class Cyclops : MonoBehaviour
 
 	public virtual void Create_ImpactWave()
 	{
-		if ((bool)ImpactWave)
+		if (ImpactWave)
 		{
 			Instantiate<GameObject>(ImpactWave, transform.position + _transform.TransformDirection(Vector3.forward * 10), Quaternion.identity);
 		}
@@ -503,7 +501,7 @@ public class Cyclops : MonoBehaviour
 		{
 			Attack_End(4);
 		}
-		else if (!attack_Check_flag && !(GetComponent<Animation>()[attackAnimation[0].name].time < (GetComponent<Animation>()[attackAnimation[0].name].length / 3)))
+		else if (!attack_Check_flag && GetComponent<Animation>()[attackAnimation[0].name].time >= GetComponent<Animation>()[attackAnimation[0].name].length / 3)
 		{
 			Debug.Log("Attack_Normal==============================");
 			attack_Check_flag = true;
@@ -540,76 +538,76 @@ public class Cyclops : MonoBehaviour
 			{
 				current = RuntimeServices.Coerce(current, typeof(GameObject));
 			}
-			GameObject val = (GameObject)current;
-			if (val == null)
+			GameObject _target = (GameObject)current;
+			if (_target == null)
 			{
 				continue;
 			}
-			if (val.gameObject.name == gameObject.name)
+			if (_target.gameObject.name == gameObject.name)
 			{
 				continue;
 			}
-			Vector3 vector = _transform.position - val.gameObject.transform.position;
-			UnityRuntimeServices.Update(enumerator, val);
+			Vector3 dif = _transform.position - _target.gameObject.transform.position;
+			UnityRuntimeServices.Update(enumerator, _target);
 			// A player is hit only within attack_Distance + 1 and, unless the range is 360, only
 			// within _attack_range degrees of the current target. Angle() measures the target's
 			// angle, not each player's, so every player in distance shares that one test.
-			if (!(vector.magnitude > attack_Distance + 1))
+			if (dif.magnitude <= attack_Distance + 1)
 			{
-				if (!(Mathf.Abs(Angle()) > _attack_range))
+				if (Mathf.Abs(Angle()) <= _attack_range)
 				{
-					float num = 0;
-					Vector3 vector2 = val.transform.position - transform.position;
-					UnityRuntimeServices.Update(enumerator, val);
-					Vector3 vector3 = default(Vector3);
-					float num2 = default(float);
+					float power = 0;
+					Vector3 _direction = _target.transform.position - transform.position;
+					UnityRuntimeServices.Update(enumerator, _target);
+					Vector3 direction = Vector3.zero;
+					float hit_force = 0;
 					// Per attack type: damage, push direction and hit force. Types 4 and 5 add
 					// transform.up, so those hits also lift players.
 					if (attack_type == 0)
 					{
-						num = 200;
-						vector3 = vector2.normalized;
-						num2 = 50;
+						power = 200;
+						direction = _direction.normalized;
+						hit_force = 50;
 					}
 					else if (attack_type == 1)
 					{
-						num = 100;
-						vector3 = Vector3.up;
-						num2 = 60;
+						power = 100;
+						direction = Vector3.up;
+						hit_force = 60;
 					}
 					else if (attack_type == 2)
 					{
-						num = 300;
-						vector3 = vector2.normalized;
-						num2 = 100;
+						power = 300;
+						direction = _direction.normalized;
+						hit_force = 100;
 					}
 					else if (attack_type == 3)
 					{
-						num = 300;
-						vector3 = vector2.normalized;
-						num2 = 80;
+						power = 300;
+						direction = _direction.normalized;
+						hit_force = 80;
 					}
 					else if (attack_type == 4)
 					{
-						num = 400;
-						vector3 = vector2.normalized + transform.up;
-						num2 = 100;
+						power = 400;
+						direction = _direction.normalized + transform.up;
+						hit_force = 100;
 					}
 					else if (attack_type == 5)
 					{
-						num = 500;
-						vector3 = vector2.normalized + transform.up;
-						num2 = 70;
+						power = 500;
+						direction = _direction.normalized + transform.up;
+						hit_force = 70;
 					}
 					// Damage and knockback go through other components on this object: the value
 					// is set first, then sent to the player, and the send must follow the set.
-					gameObject.SendMessage("Set_Damage", num);
-					gameObject.SendMessage("Send_Damage", val);
-					UnityRuntimeServices.Update(enumerator, val);
-					gameObject.SendMessage("Set_Direction", vector3);
-					gameObject.SendMessage("Set_Hit_Force", num2);
-					gameObject.SendMessage("Send_doHitReaction", val);
-					UnityRuntimeServices.Update(enumerator, val);
+					gameObject.SendMessage("Set_Damage", power);
+					gameObject.SendMessage("Send_Damage", _target);
+					UnityRuntimeServices.Update(enumerator, _target);
+					gameObject.SendMessage("Set_Direction", direction);
+					gameObject.SendMessage("Set_Hit_Force", hit_force);
+					gameObject.SendMessage("Send_doHitReaction", _target);
+					UnityRuntimeServices.Update(enumerator, _target);
 				}
 			}
 		}
@@ -617,7 +615,7 @@ public class Cyclops : MonoBehaviour
 
 	public virtual void Check_Players()
 	{
-		int num = 0;
+		int users_count = 0;
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(Player_Info.users_info);
 		while (enumerator.MoveNext())
 		{
@@ -626,37 +624,37 @@ public class Cyclops : MonoBehaviour
 			{
 				current = RuntimeServices.Coerce(current, typeof(GameObject));
 			}
-			GameObject val = (GameObject)current;
-			if (val == null)
+			GameObject _target = (GameObject)current;
+			if (_target == null)
 			{
 				continue;
 			}
-			if (val.gameObject.name == gameObject.name)
+			if (_target.gameObject.name == gameObject.name)
 			{
 				continue;
 			}
 			// The first player found becomes the target. After that, each player has an 8 in 11
 			// chance to be compared by distance, and the nearer one wins. After each player, a
 			// roll above 5, 5 in 11, ends the search early.
-			if (num > 0 && Random.Range(0, 11) < 8)
+			if (users_count > 0 && Random.Range(0, 11) < 8)
 			{
-				target = Swap_Target(target.gameObject, val.gameObject);
-				UnityRuntimeServices.Update(enumerator, val);
+				target = Swap_Target(target.gameObject, _target.gameObject);
+				UnityRuntimeServices.Update(enumerator, _target);
 			}
 			else
 			{
-				target = val.gameObject.transform;
-				UnityRuntimeServices.Update(enumerator, val);
+				target = _target.gameObject.transform;
+				UnityRuntimeServices.Update(enumerator, _target);
 			}
-			num++;
-			if (!(Random.Range(0, 11) <= 5))
+			users_count++;
+			if (Random.Range(0, 11) > 5)
 			{
 				break;
 			}
 		}
-		if (num > 0 && target != null)
+		if (users_count > 0 && target != null)
 		{
-			Debug.Log(RuntimeServices.op_Addition("========Check_Players target_count: ", num));
+			Debug.Log(RuntimeServices.op_Addition("========Check_Players target_count: ", users_count));
 			Debug.Log(RuntimeServices.op_Addition("========Check_Players target: ", target));
 			status = 5;
 			check_time = 0;
@@ -696,7 +694,7 @@ public class Cyclops : MonoBehaviour
 
 	public virtual void Blood()
 	{
-		if ((bool)BloodEffect)
+		if (BloodEffect)
 		{
 			if (blood_position == null)
 			{
@@ -711,12 +709,12 @@ public class Cyclops : MonoBehaviour
 	{
 		Debug.Log("Death======================");
 		GameObject bgm = GameObject.Find("BGM");
-		if ((bool)bgm)
+		if (bgm)
 		{
 			bgm.GetComponent<AudioSource>().Stop();
 		}
 		GameObject bgm_win = GameObject.Find("BGM_Win");
-		if ((bool)bgm_win)
+		if (bgm_win)
 		{
 			bgm_win.GetComponent<AudioSource>().Play();
 		}
@@ -736,25 +734,24 @@ public class Cyclops : MonoBehaviour
 
 	public virtual Transform Swap_Target(GameObject taget_0, GameObject taget_1)
 	{
-		Vector3 vector = _transform.position - taget_0.gameObject.transform.position;
-		Vector3 vector2 = _transform.position - taget_1.gameObject.transform.position;
+		Vector3 dif_0 = _transform.position - taget_0.gameObject.transform.position;
+		Vector3 dif_1 = _transform.position - taget_1.gameObject.transform.position;
 		// On a tie, the first argument, the current target, is kept.
-		GameObject val = ((!(vector.magnitude <= vector2.magnitude)) ? taget_1 : taget_0);
-		return val.transform;
+		GameObject swap_target = dif_0.magnitude <= dif_1.magnitude ? taget_0 : taget_1;
+		return swap_target.transform;
 	}
 
 	public virtual float RotateTowardsPosition(Vector3 targetPos, float rotateSpeed)
 	{
-		Vector3 vector = transform.InverseTransformPoint(targetPos);
-		// The factor converts radians to degrees. The result is the signed yaw to the target,
-		// positive to the right.
-		float num = Mathf.Atan2(vector.x, vector.z) * 57.29578f;
-		float num2 = rotateSpeed * Time.deltaTime;
+		Vector3 dist = transform.InverseTransformPoint(targetPos);
+		// The result is the signed yaw to the target, positive to the right.
+		float horizAngle = Mathf.Atan2(dist.x, dist.z) * Mathf.Rad2Deg;
+		float rotAmount = rotateSpeed * Time.deltaTime;
 		// Turning is limited to rotateSpeed degrees per second, but the full angle is returned so
 		// callers can measure how far off they still are.
-		float value = Mathf.Clamp(num, 0 - num2, num2);
-		transform.Rotate(0, value, 0);
-		return num;
+		float rotNeeded = Mathf.Clamp(horizAngle, -rotAmount, rotAmount);
+		transform.Rotate(0, rotNeeded, 0);
+		return horizAngle;
 	}
 
 	public virtual float Angle()
@@ -766,8 +763,8 @@ public class Cyclops : MonoBehaviour
 		}
 		else
 		{
-			Vector3 vector = transform.InverseTransformPoint(target.position);
-			result = Mathf.Atan2(vector.x, vector.z) * 57.29578f;
+			Vector3 dist = transform.InverseTransformPoint(target.position);
+			result = Mathf.Atan2(dist.x, dist.z) * Mathf.Rad2Deg;
 		}
 		return result;
 	}
