@@ -105,7 +105,7 @@ public class Offline : Boss
 	[Theory]
 	[InlineData("Cyclops")]
 	[InlineData("Fishman")]
-	public void O1_offline_the_boss_turns_itself_off(string boss)
+	public void offline_the_boss_turns_itself_off(string boss)
 	{
 		Build(boss);
 		PhotonNetwork.connected = false;

@@ -8,7 +8,7 @@ public class CyclopsTests : Boss
 	Cyclops Cyclops => (Cyclops)ai;
 
 	[Fact]
-	public void C2_lands_hits_around_roars_then_wanders()
+	public void lands_hits_around_roars_then_wanders()
 	{
 		Build("Cyclops");
 		Assert.True(RunUntil(() => Cyclops.status == 5, 10));
@@ -24,7 +24,7 @@ public class CyclopsTests : Boss
 	}
 
 	[Fact]
-	public void C3_idles_and_walks_in_turn_past_skipped_entries_then_finds_a_player()
+	public void idles_and_walks_in_turn_past_skipped_entries_then_finds_a_player()
 	{
 		BuildWithSkippedEntries("Cyclops");
 		Assert.False(RunUntil(() => Cyclops.status == 5, 20));
@@ -37,7 +37,7 @@ public class CyclopsTests : Boss
 	}
 
 	[Fact]
-	public void C4_chase_ends_when_the_target_leaves_and_jumps_after_5_s_out_of_reach()
+	public void chase_ends_when_the_target_leaves_and_jumps_after_5_s_out_of_reach()
 	{
 		Build("Cyclops");
 		Assert.True(RunUntil(() => Cyclops.status == 5, 10));
@@ -66,7 +66,7 @@ public class CyclopsTests : Boss
 	[InlineData(0, 200, 50)]
 	[InlineData(2, 300, 100)]
 	[InlineData(3, 300, 80)]
-	public void C5_attacks_hit_the_player_in_reach_only(int attack_type, int damage, float force)
+	public void attacks_hit_the_player_in_reach_only(int attack_type, int damage, float force)
 	{
 		Attacking("Cyclops", attack_type);
 		if (attack_type == 2)
@@ -83,7 +83,7 @@ public class CyclopsTests : Boss
 	}
 
 	[Fact]
-	public void C5_hack_swings_with_impact_waves_then_recovers()
+	public void hack_swings_with_impact_waves_then_recovers()
 	{
 		Attacking("Cyclops", 1);
 		Assert.True(RunUntil(() => Cyclops.status == 3, 15));
@@ -97,7 +97,7 @@ public class CyclopsTests : Boss
 	}
 
 	[Fact]
-	public void C5_faces_a_target_on_its_left_when_it_attacks_and_between_hack_swings()
+	public void faces_a_target_on_its_left_when_it_attacks_and_between_hack_swings()
 	{
 		Attacking("Cyclops", 1, () => GameObject.Find("Player1").transform.position = new Vector3(2, 0, 3));
 		Assert.Equal(0, Cyclops.Angle(), 1);
@@ -109,7 +109,7 @@ public class CyclopsTests : Boss
 	}
 
 	[Fact]
-	public void C6_damage_is_capped_bleeds_when_set_and_hides_the_room_at_10_percent()
+	public void damage_is_capped_bleeds_when_set_and_hides_the_room_at_10_percent()
 	{
 		Build("Cyclops");
 		Run(0.1f);
@@ -127,7 +127,7 @@ public class CyclopsTests : Boss
 	}
 
 	[Fact]
-	public void C7_dies_then_is_removed_after_8_s()
+	public void dies_then_is_removed_after_8_s()
 	{
 		Build("Cyclops");
 		Assert.True(RunUntil(() => Cyclops.status == 5, 10));
@@ -154,7 +154,7 @@ public class CyclopsTests : Boss
 	[InlineData(-150)]
 	[InlineData(150)]
 	[InlineData(0)]
-	public void C8_a_lost_body_goes_back_to_the_respawn_guardian(float y)
+	public void a_lost_body_goes_back_to_the_respawn_guardian(float y)
 	{
 		Build("Cyclops");
 		Run(0.1f);

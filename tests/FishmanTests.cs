@@ -7,7 +7,7 @@ public class FishmanTests : Boss
 	Fishman Fishman => (Fishman)ai;
 
 	[Fact]
-	public void F2_idles_and_walks_in_turn_past_skipped_entries_with_land_or_swim_clips_then_finds_a_player()
+	public void idles_and_walks_in_turn_past_skipped_entries_with_land_or_swim_clips_then_finds_a_player()
 	{
 		BuildWithSkippedEntries("Fishman");
 		Assert.False(RunUntil(() => Fishman.monster_States == Monster_States.Chasing, 12));
@@ -28,7 +28,7 @@ public class FishmanTests : Boss
 	[InlineData(0, 60, 1.0, "sound 2,-")]
 	[InlineData(1, 80, 1.0, "sound 1,sound 0,-")]
 	[InlineData(2, 100, 0.8, "sound 2,-")]
-	public void F3_attacks_hit_at_their_time_the_player_in_front_only(int attack_type, int damage, double hit_after, string played)
+	public void attacks_hit_at_their_time_the_player_in_front_only(int attack_type, int damage, double hit_after, string played)
 	{
 		Attacking("Fishman", attack_type, () => Fishman.monster_pattern = attack_type == 2 ? 1 : 0);
 		float start = Time.time;
@@ -46,7 +46,7 @@ public class FishmanTests : Boss
 	}
 
 	[Fact]
-	public void F4_jumps_into_the_water_after_enough_hits_or_time_and_gets_out_again()
+	public void jumps_into_the_water_after_enough_hits_or_time_and_gets_out_again()
 	{
 		Build("Fishman");
 		Fishman.swim_attack_count = 3;
@@ -75,7 +75,7 @@ public class FishmanTests : Boss
 	}
 
 	[Fact]
-	public void F5_damage_is_capped_none_while_jumping_and_none_deadly_in_the_water()
+	public void damage_is_capped_none_while_jumping_and_none_deadly_in_the_water()
 	{
 		Build("Fishman");
 		Fishman.swim_attack_delay = 1;
@@ -100,7 +100,7 @@ public class FishmanTests : Boss
 	}
 
 	[Fact]
-	public void F6_dies_on_land_and_stays()
+	public void dies_on_land_and_stays()
 	{
 		Build("Fishman");
 		Assert.True(RunUntil(() => Fishman.monster_States == Monster_States.Chasing, 5));
