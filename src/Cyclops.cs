@@ -440,7 +440,6 @@ public class Cyclops : MonoBehaviour
 			{
 				if (target != null)
 				{
-					RotateTowardsPosition(target.position, 360);
 					_transform.Rotate(0, Angle(), 0);
 				}
 				attack_flag = false;
